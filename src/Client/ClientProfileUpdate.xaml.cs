@@ -1,0 +1,70 @@
+using MauiApp1.Admin;
+using System;
+using System.Text.Json;
+
+namespace MauiApp1.Client;
+
+[XamlCompilation(XamlCompilationOptions.Compile)]
+public partial class ClientProfileUpdate : ContentPage
+{
+
+    private readonly HttpClient _httpClient;
+    string token = Preferences.Get("UserToken", "token");
+    public ClientProfileUpdate()
+    {
+        InitializeComponent();
+        Shell.SetBackButtonBehavior(this, new BackButtonBehavior { IsVisible = false });
+        NavigationPage.SetHasBackButton(this, false);
+        NavigationPage.SetHasNavigationBar(this, false);
+        _httpClient = new HttpClient();
+
+        string Id = Preferences.Get("Id", "User");
+        string UserName = Preferences.Get("UserName", "User");
+        Logininfo.Text = "Welcome, " + UserName + "!";
+        EntryEmailID.Text = Preferences.Get("Email", "User");
+    }
+    private async void Button_Logout_Clicked(object sender, EventArgs e)
+    {
+        await Navigation.PushAsync(new ClientMainPage());
+    }
+    private async void UpdateClientPassword_Clicked(object sender, EventArgs e)
+    {
+        string Id = Preferences.Get("Id", "User");
+        string CPassword = EntryPasword.Text?.Trim() ?? "";
+        string CPasswordConfirm = EntryConfirmPasword.Text?.Trim() ?? "";
+
+        if(CPassword != CPasswordConfirm)
+        {
+            await DisplayAlert("Success", "Please enter both Password and Confirm password should be Same.", "OK");
+            return;
+        }
+
+        try
+        {
+            string safeClientId = Uri.EscapeDataString(Id);
+            string safePassword = Uri.EscapeDataString(CPasswordConfirm);
+
+            string url = $"https://service.example/API/UpdateClientLogin?CleintID={safeClientId}&CPassword={safePassword}";
+
+
+            _httpClient.DefaultRequestHeaders.Authorization =
+                                   new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
+            _httpClient.DefaultRequestHeaders.Accept.Add(
+                      new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json")
+            );
+            var response = await _httpClient.GetAsync(url);
+            if (response.IsSuccessStatusCode)
+            {
+                var content = await response.Content.ReadAsStringAsync();
+                var result = JsonDocument.Parse(content);
+                await DisplayAlert("Success", "Your Password update successfully!.", "OK");
+                await Navigation.PushAsync(new ClientMainPage());
+            }
+        }
+        catch (Exception ex)
+        {
+            await DisplayAlert("Success", ex.Message, "OK");
+        }
+
+    }
+}

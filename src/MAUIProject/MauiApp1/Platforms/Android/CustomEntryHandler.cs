@@ -1,0 +1,11 @@
+using Microsoft.Maui.Handlers;
+
+namespace MauiApp1.Platforms.Android
+{
+    public class MyEntryHandler : Microsoft.Maui.Handlers.EntryHandler
+    {
+        public MyEntryHandler()
+        {
+        }
+    }
+}

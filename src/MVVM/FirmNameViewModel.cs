@@ -1,0 +1,82 @@
+using MauiApp1.Models;
+using System.Collections.ObjectModel;
+using System.Net.Http.Headers;
+using System.Text.Json;
+
+
+namespace MauiApp1.MVVM
+{
+    public class FirmNameViewModel : BindableObject
+    {
+        private ObservableCollection<FirmName> _firmName;
+        public ObservableCollection<FirmName> FirmName
+        {
+            get => _firmName;
+            set
+                {
+                _firmName = value;
+                OnPropertyChanged(nameof(FirmName));
+                }
+        }
+        private FirmName _selectedFirmName;
+        public FirmName SelectedFirmName
+        {
+            get => _selectedFirmName;
+            set
+                {
+                _selectedFirmName = value;
+                OnPropertyChanged(nameof(SelectedFirmName));
+                }
+        }
+
+        private readonly HttpClient _httpClient = new HttpClient();
+
+        private string token = Preferences.Get("UserToken", "token");
+        public FirmNameViewModel()
+        {
+            FirmName = new ObservableCollection<Models.FirmName>();
+            LoadFirmName();
+        }
+
+        private async void LoadFirmName()
+        {
+            var apiUrl = "https://complaints.example/API/GetFirmDropdown";
+            _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            _httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+
+            try
+            {
+                var response = await _httpClient.GetAsync(apiUrl);
+
+                if (response.IsSuccessStatusCode)
+                {
+                    var jsonString = await response.Content.ReadAsStringAsync();
+
+                    var outerResponse = JsonSerializer.Deserialize<OuterResponseFirmName>(jsonString,
+                        new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+
+                    if (outerResponse?.Data != null)
+                    {
+                        var FirmName = JsonSerializer.Deserialize<ApiResponseFirmName>(outerResponse.Data,
+                            new JsonSerializerOptions { PropertyNameCaseInsensitive = true });
+
+                        // Update observable collection
+                        this.FirmName = new ObservableCollection<Models.FirmName>(FirmName?.Table ?? new List<Models.FirmName>());
+                    }
+                }
+                else
+                {
+                    throw new Exception($"API Error: {response.StatusCode}");
+                }
+            }
+            catch (Exception ex)
+            {
+                System.Console.WriteLine("Error fetching complaint categories: " + ex.Message);
+            }
+
+
+        }
+
+
+    }
+}

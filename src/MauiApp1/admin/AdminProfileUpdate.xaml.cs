@@ -1,0 +1,64 @@
+using System;
+using System.Net.Http;
+using System.Text.Json;
+using Microsoft.Maui.Controls;
+using Microsoft.Maui.Storage;
+
+namespace MauiApp1.admin;
+
+public partial class AdminProfileUpdate : ContentPage
+{
+    private readonly HttpClient _httpClient;
+    public AdminProfileUpdate()
+	{
+		InitializeComponent();
+        _httpClient = new HttpClient();
+        var Email = Preferences.Get("Id", "User");
+        var UserName = Preferences.Get("UserName", "User");
+        Logininfo.Text = $"Welcome, {UserName}!";
+        EntryEmailID.Text = Preferences.Get("Email", "User");
+    }
+
+
+    private async void Button_Logout_Clicked(object sender, EventArgs e)
+    {
+
+        await Navigation.PushAsync(new AdminDashboard());
+    }
+
+    private async void UpdateClientPassword_Clicked(object sender, EventArgs e)
+    {
+        var Id = Preferences.Get("Id", "User");
+        var pass = EntryPasword.Text?.Trim() ?? "";
+        var cpass = EntryConfirmPasword.Text?.Trim() ?? "";
+
+        if (pass != cpass)
+        {
+            await DisplayAlert("Success", "Please enter both Password and Confirm password should be Same.", "OK");
+            return;
+        }
+        try
+        {
+            var encodedCP = Uri.EscapeDataString(Id ?? "");
+            var encodedPass = Uri.EscapeDataString(cpass ?? "");
+
+            string data = "https://api.example/API/UpdateClientLogin?CleintID=" + encodedCP + "&CPassword=" + encodedPass;
+
+            HttpResponseMessage response = await _httpClient.GetAsync(data);
+
+            if (response.IsSuccessStatusCode)
+            {
+                string responseContent = await response.Content.ReadAsStringAsync();
+                var result = JsonDocument.Parse(responseContent).RootElement.GetProperty("data");
+                var empid = result.GetInt32();
+                await DisplayAlert("Success", "Your Password update successfully!.", "OK");
+                await Navigation.PushAsync(new AdminDashboard());
+            }
+        }
+        catch (Exception ex)
+        {
+            await DisplayAlert("Success", ex.Message??"", "OK");
+        }
+    }
+
+}

@@ -1,0 +1,10 @@
+using Android.App;
+using Android.Content.PM;
+
+namespace MauiApp1
+{
+    [Activity(Theme = "@style/Maui.SplashTheme", MainLauncher = true, ConfigurationChanges = ConfigChanges.ScreenSize | ConfigChanges.Orientation | ConfigChanges.UiMode | ConfigChanges.ScreenLayout | ConfigChanges.SmallestScreenSize, Label = "ServiceDesk", NoHistory = true)]
+    public class MainActivity : MauiAppCompatActivity
+    {
+    }
+}
