@@ -1,4 +1,3 @@
-using CommunityToolkit.Maui.Storage;
 using System.Net.Http.Headers;
 using System.Reflection.Metadata;
 using System.Net;
@@ -13,6 +12,7 @@ using Newtonsoft.Json;
 using Microsoft.Maui.Graphics;
 using MauiApp1.Client;
 using static System.Net.WebRequestMethods;
+using MauiApp1.Services;
 
 namespace MauiApp1.Client;
 
@@ -93,7 +93,7 @@ public partial class ClientNewProfile : ContentPage
                 Encoding.UTF8,
                 "application/json");
 
-            string url = "https://clientportal.example/API/InesrtClientLogin";
+            string url = $"{ApiConfig.BaseUrl}/API/InesrtClientLogin";
 
             _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
             _httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));

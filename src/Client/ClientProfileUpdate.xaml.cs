@@ -1,6 +1,6 @@
-using MauiApp1.Admin;
 using System;
 using System.Text.Json;
+using MauiApp1.Services;
 
 namespace MauiApp1.Client;
 
@@ -44,7 +44,7 @@ public partial class ClientProfileUpdate : ContentPage
             string safeClientId = Uri.EscapeDataString(Id);
             string safePassword = Uri.EscapeDataString(CPasswordConfirm);
 
-            string url = $"https://service.example/API/UpdateClientLogin?CleintID={safeClientId}&CPassword={safePassword}";
+            string url = $"{ApiConfig.BaseUrl}/API/UpdateClientLogin?CleintID={safeClientId}&CPassword={safePassword}";
 
 
             _httpClient.DefaultRequestHeaders.Authorization =

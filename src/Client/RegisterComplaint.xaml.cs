@@ -75,7 +75,7 @@ public partial class RegisterComplaint : ContentPage
         try
         {
             var response = await _httpClient.GetAsync(
-                "https://complaints.example/API/BindComplaintCategory");
+                $"{ApiConfig.BaseUrl}/API/BindComplaintCategory");
             if (response.IsSuccessStatusCode)
             {
 
@@ -136,7 +136,7 @@ public partial class RegisterComplaint : ContentPage
 
         // URL encode the category name to handle spaces and special characters
         string encodedCategoryName = Uri.EscapeDataString(selectedCategory.CategoryName);
-        string url = $"https://complaints.example/API/BindComplaintSubCategory?CategoryName={encodedCategoryName}";
+        string url = $"{ApiConfig.BaseUrl}/API/BindComplaintSubCategory?CategoryName={encodedCategoryName}";
         _httpClient.DefaultRequestHeaders.Authorization =
                  new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", accessToken);
 
@@ -265,7 +265,7 @@ public partial class RegisterComplaint : ContentPage
          "application/json"
      );
             string accessToken = Preferences.Get("UserToken", "token");
-            string uri = "https://complaints.example/API/SaveClientComplaint";
+            string uri = $"{ApiConfig.BaseUrl}/API/SaveClientComplaint";
             _httpClient.DefaultRequestHeaders.Authorization =
                    new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", accessToken);
 

@@ -2,6 +2,7 @@ using MauiApp1.Models;
 using System.Collections.ObjectModel;
 using System.Net.Http.Headers;
 using System.Text.Json;
+using MauiApp1.Services;
 
 
 namespace MauiApp1.MVVM
@@ -40,7 +41,7 @@ namespace MauiApp1.MVVM
 
         private async void LoadFirmName()
         {
-            var apiUrl = "https://complaints.example/API/GetFirmDropdown";
+            var apiUrl = $"{ApiConfig.BaseUrl}/API/GetFirmDropdown";
             _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
             _httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 

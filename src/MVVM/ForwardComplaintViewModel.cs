@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Net.Http.Headers;
 using System.Text.Json;
 using System.Text.Json.Nodes;
+using MauiApp1.Services;
 
 namespace MauiApp1.MVVM
 {
@@ -35,7 +36,7 @@ namespace MauiApp1.MVVM
         private async void LoadForwardComplaint()
         {
             string userid = Preferences.Get("Id", "User");
-            var apiUrl = "https://complaints.example/API/BindPendingComplaintGrid";
+            var apiUrl = $"{ApiConfig.BaseUrl}/API/BindPendingComplaintGrid";
             _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
             _httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 

@@ -3,6 +3,7 @@ namespace MauiApp1.Models
     public class ForwardComplaint
     {
         public int ComplaintID { get ; set; }
+        public DateTime CreatedDate { get; set; }
         public string Comname { get; set; }
         public string ComAddress { get; set; }
         public string SubCategoryName { get; set; }

@@ -5,6 +5,7 @@ using Microsoft.Maui.Storage;
 using MauiApp1.Models;
 using System.Text.Json;
 using System.Web;
+using MauiApp1.Services;
 
 namespace MauiApp1
 {
@@ -44,7 +45,7 @@ namespace MauiApp1
                 var encodedPassword = Uri.EscapeDataString(password);
 
                 // بناء العنوان
-                string apiUrl = $"https://portal.example/API/GetLoginAuth?email={encodedEmail}&passowrd={encodedPassword}";
+                string apiUrl = $"{ApiConfig.BaseUrl}/API/GetLoginAuth?email={encodedEmail}&passowrd={encodedPassword}";
 
                 // إرسال الطلب GET
                 HttpResponseMessage response = await _httpClient.GetAsync(apiUrl);

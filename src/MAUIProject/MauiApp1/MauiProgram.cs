@@ -1,6 +1,5 @@
 using Syncfusion.Maui.Core.Hosting;
 using CommunityToolkit.Maui;
-using Android.Graphics.Drawables;
 
 namespace MauiApp1
 {

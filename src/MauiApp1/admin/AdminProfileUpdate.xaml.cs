@@ -3,6 +3,7 @@ using System.Net.Http;
 using System.Text.Json;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Storage;
+using MauiApp1.Services;
 
 namespace MauiApp1.admin;
 
@@ -42,7 +43,7 @@ public partial class AdminProfileUpdate : ContentPage
             var encodedCP = Uri.EscapeDataString(Id ?? "");
             var encodedPass = Uri.EscapeDataString(cpass ?? "");
 
-            string data = "https://api.example/API/UpdateClientLogin?CleintID=" + encodedCP + "&CPassword=" + encodedPass;
+            string data = $"{ApiConfig.BaseUrl}/API/UpdateClientLogin?CleintID=" + encodedCP + "&CPassword=" + encodedPass;
 
             HttpResponseMessage response = await _httpClient.GetAsync(data);
 

@@ -7,6 +7,7 @@ using System.Text;
 using MauiApp1.MVVM;
 namespace MauiApp1.engg;
 using MauiApp1.Models;
+using MauiApp1.Services;
 public partial class enggComplaintSolved : ContentPage
 {
     private List<StackLayout> stockEntries = new List<StackLayout>();
@@ -58,7 +59,7 @@ public partial class enggComplaintSolved : ContentPage
 
     private async Task<List<ComplaintSubCategory>> GetComplaintSubCategoriesAsync()
     {
-        var apiEndpoint = "https://service.example/API/GetAllComplaintSubCategory";
+        var apiEndpoint = $"{ApiConfig.BaseUrl}/API/GetAllComplaintSubCategory";
 
         _httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
         _httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
@@ -203,7 +204,7 @@ public partial class enggComplaintSolved : ContentPage
 
     private async Task GetBalanceAsync(int categoryId)
     {
-        var apiEndpoint = $"https://service.example/API/GetSubCategoryBalance?SubCategoryID={categoryId}";
+        var apiEndpoint = $"{ApiConfig.BaseUrl}/API/GetSubCategoryBalance?SubCategoryID={categoryId}";
 
         // Configure headers
         _httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
@@ -308,7 +309,7 @@ public partial class enggComplaintSolved : ContentPage
 
             string token = Preferences.Get("UserToken", "token");
 
-            var apiEndpoint = "https://service.example/API/InsertIssueStock";
+            var apiEndpoint = $"{ApiConfig.BaseUrl}/API/InsertIssueStock";
 
             // Set Authorization Header
             if (!_httpClient.DefaultRequestHeaders.Contains("Authorization"))

@@ -1,5 +1,3 @@
-using MauiApp1.CommonClass;
-using MauiApp1.CommonPages;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Storage;
 

@@ -2,6 +2,7 @@ using MauiApp1.Models;
 using System.Collections.ObjectModel;
 using System.Net.Http.Headers;
 using System.Text.Json;
+using MauiApp1.Services;
 
 namespace MauiApp1.MVVM
 {
@@ -53,7 +54,7 @@ namespace MauiApp1.MVVM
 
         private async void LoadComplaintCategories()
         {
-            string url = "https://complaints.example/API/BindComplaintCategory";
+            string url = $"{ApiConfig.BaseUrl}/API/BindComplaintCategory";
             _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
             _httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             
@@ -121,7 +122,7 @@ namespace MauiApp1.MVVM
 
         private async void LoadFirmName()
         {
-            string url = "https://complaints.example/API/GetFirmDropdown";
+            string url = $"{ApiConfig.BaseUrl}/API/GetFirmDropdown";
             _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
             _httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             try

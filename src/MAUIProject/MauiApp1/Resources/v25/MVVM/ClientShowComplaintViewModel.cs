@@ -2,6 +2,7 @@ using MauiApp1.Models;
 using System.Collections.ObjectModel;
 using System.Net.Http.Headers;
 using System.Text.Json;
+using MauiApp1.Services;
 
 namespace MauiApp1.MVVM
 {
@@ -59,7 +60,7 @@ namespace MauiApp1.MVVM
         {
             string UserID = Preferences.Get("Id", "User");
             string UserIDReady = Uri.EscapeDataString(UserID);
-            string url = "https://complaints.example/API/BindComplaintInfo";
+            string url = $"{ApiConfig.BaseUrl}/API/BindComplaintInfo";
             _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
             _httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             string urlWithParam = url + "?UserID=" + UserIDReady;

@@ -2,6 +2,7 @@ using MauiApp1.Models;
 using System.Collections.ObjectModel;
 using System.Net.Http.Headers;
 using System.Text.Json;
+using MauiApp1.Services;
 
 namespace MauiApp1.MVVM
 {
@@ -57,7 +58,7 @@ namespace MauiApp1.MVVM
         private async void LoadEnggAcceptComplaint()
         {
             string UserID = Preferences.Get("Id", "User");
-            string url = "https://complaints.example/API/BindSolvedComplaintforFeedback";
+            string url = $"{ApiConfig.BaseUrl}/API/BindSolvedComplaintforFeedback";
             _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
             _httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             string urlWithParam = url + "?UserID=" + UserID;
