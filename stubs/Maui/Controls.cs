@@ -2,7 +2,6 @@
 // handle. Layout maths, fonts and drawing are left out.
 using System.Collections;
 using System.Collections.ObjectModel;
-using System.Collections.Specialized;
 
 namespace Microsoft.Maui.Controls;
 
@@ -23,8 +22,6 @@ public readonly record struct Thickness(double Uniform)
 public class Label : View
 {
     public string Text { get; set; }
-    public Color TextColor { get; set; }
-    public FontAttributes FontAttributes { get; set; }
 }
 
 public class InputView : View
@@ -164,13 +161,10 @@ public class ScrollView : ContentView { }
 public class TapGestureRecognizer : BindableObject
 {
     public event EventHandler<TappedEventArgs> Tapped;
-    public void SendTapped(View sender) => Tapped?.Invoke(sender, new TappedEventArgs(null));
+    public void SendTapped(View sender) => Tapped?.Invoke(sender, new TappedEventArgs());
 }
 
-public class TappedEventArgs(object parameter) : EventArgs
-{
-    public object Parameter { get; } = parameter;
-}
+public class TappedEventArgs : EventArgs { }
 
 public class TextChangedEventArgs(string oldTextValue, string newTextValue) : EventArgs
 {

@@ -72,7 +72,7 @@ public class ListView : ItemsView
     public void SendItemTapped(object item)
     {
         SelectedItem = item;
-        ItemTapped?.Invoke(this, new ItemTappedEventArgs(null, item, Items.IndexOf(item)));
+        ItemTapped?.Invoke(this, new ItemTappedEventArgs(item));
     }
 }
 
@@ -86,9 +86,8 @@ public class CollectionView : ItemsView
         get => _selectedItem;
         set
         {
-            var previous = _selectedItem;
             _selectedItem = value;
-            SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(previous == null ? [] : [previous], value == null ? [] : [value]));
+            SelectionChanged?.Invoke(this, new SelectionChangedEventArgs(value == null ? [] : [value]));
         }
     }
 }
@@ -105,28 +104,23 @@ public class CarouselView : ItemsView
         get => _position;
         set
         {
-            var previous = _position;
             _position = value;
-            PositionChanged?.Invoke(this, new PositionChangedEventArgs(previous, value));
+            PositionChanged?.Invoke(this, new PositionChangedEventArgs(value));
         }
     }
 }
 
-public class ItemTappedEventArgs(object group, object item, int itemIndex) : EventArgs
+public class ItemTappedEventArgs(object item) : EventArgs
 {
-    public object Group { get; } = group;
     public object Item { get; } = item;
-    public int ItemIndex { get; } = itemIndex;
 }
 
-public class SelectionChangedEventArgs(IReadOnlyList<object> previousSelection, IReadOnlyList<object> currentSelection) : EventArgs
+public class SelectionChangedEventArgs(IReadOnlyList<object> currentSelection) : EventArgs
 {
-    public IReadOnlyList<object> PreviousSelection { get; } = previousSelection;
     public IReadOnlyList<object> CurrentSelection { get; } = currentSelection;
 }
 
-public class PositionChangedEventArgs(int previousPosition, int currentPosition) : EventArgs
+public class PositionChangedEventArgs(int currentPosition) : EventArgs
 {
-    public int PreviousPosition { get; } = previousPosition;
     public int CurrentPosition { get; } = currentPosition;
 }

@@ -55,7 +55,6 @@ public class NavigationPage : Page, INavigation
     public NavigationPage(Page root) => PushAsync(root);
 
     public Page CurrentPage => _stack[^1];
-    public IReadOnlyList<Page> NavigationStack => _stack;
     public override IEnumerable<Element> LogicalChildren => _stack;
 
     public Task PushAsync(Page page)

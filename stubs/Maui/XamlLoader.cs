@@ -12,9 +12,10 @@ namespace Microsoft.Maui.Controls.Xaml
     public enum XamlCompilationOptions { Skip, Compile }
 
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Assembly | AttributeTargets.Module)]
-    public sealed class XamlCompilationAttribute(XamlCompilationOptions compilationOptions) : Attribute
+    public sealed class XamlCompilationAttribute : Attribute
     {
-        public XamlCompilationOptions XamlCompilationOptions { get; } = compilationOptions;
+        // Pages are loaded at run time in the stand-in, whatever is asked here.
+        public XamlCompilationAttribute(XamlCompilationOptions compilationOptions) { }
     }
 
     public class XamlParseException(string message) : Exception(message) { }
