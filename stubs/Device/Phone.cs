@@ -114,8 +114,10 @@ public sealed class Phone
         int nth = 1, hash = target?.LastIndexOf('#') ?? -1;
         if (hash > 0 && int.TryParse(target[(hash + 1)..], out var parsed))
             (target, nth) = (target[..hash], parsed);
-        var root = App.Overlays.LastOrDefault() as Element ?? Top;
-        return Visible(root).OfType<T>()
+        var overlay = App.Overlays.LastOrDefault();
+        if (overlay is Alert)
+            return default; // an open alert takes only its own buttons
+        return Visible(overlay as Element ?? Top).OfType<T>()
             .Where(v => (target == null || v.StyleId == target || Shown(v) == target) && (accepts == null || accepts(v)))
             .Skip(nth - 1).FirstOrDefault();
     }
