@@ -9,7 +9,6 @@ public enum FontAttributes { None, Bold, Italic }
 
 public class Keyboard
 {
-    public static Keyboard Default { get; } = new();
     public static Keyboard Numeric { get; } = new();
     public static Keyboard Email { get; } = new();
 }
@@ -49,7 +48,7 @@ public class InputView : View
     public int MaxLength { get; set; } = int.MaxValue;
     public Color TextColor { get; set; }
     public FontAttributes FontAttributes { get; set; }
-    public Keyboard Keyboard { get; set; } = Keyboard.Default;
+    public Keyboard Keyboard { get; set; }
 }
 
 public class Entry : InputView

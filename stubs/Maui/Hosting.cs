@@ -52,8 +52,8 @@ namespace Microsoft.Maui.Handlers
 
     public sealed class PropertyMapper
     {
-        readonly Dictionary<string, Action<EntryHandler, Entry>> _mappings = new();
-        public void AppendToMapping(string key, Action<EntryHandler, Entry> method) => _mappings[key] = method;
+        // The stand-in makes no platform views, so there is nothing to map onto.
+        public void AppendToMapping(string key, Action<EntryHandler, Entry> method) { }
     }
 }
 

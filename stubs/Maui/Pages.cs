@@ -90,8 +90,8 @@ public class BackButtonBehavior : BindableObject
 
 public static class Routing
 {
-    static readonly Dictionary<string, Type> Routes = new();
-    public static void RegisterRoute(string route, Type type) => Routes[route] = type;
+    // Routes serve Shell navigation; the app navigates with a NavigationPage.
+    public static void RegisterRoute(string route, Type type) { }
 }
 
 public class Application : Element
