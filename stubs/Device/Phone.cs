@@ -1,8 +1,9 @@
-// Stand-in for the phone that runs ServiceDesk: it starts the app as MainApplication does
-// (MauiProgram.CreateMauiApp(), then the App it registers), runs the app's work on one UI thread,
+// Stand-in for the phone that runs ServiceDesk: it does Android's part of the start (creates MainApplication and
+// calls its OnCreate, then the launcher activity MainActivity's), runs the app's work on one UI thread,
 // takes a user's commands and prints the page on top, with any open alert or popup, as text.
 using System.Collections.Concurrent;
 using System.Text;
+using Android.Runtime;
 using CommunityToolkit.Maui.Views;
 using MauiApp1;
 using Microsoft.Maui.Controls;
@@ -21,7 +22,9 @@ public sealed class Phone
 
     public string Start() => OnUi(() =>
     {
-        App = MauiProgram.CreateMauiApp().CreateApplication();
+        new MainApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer).OnCreate();
+        new MainActivity().OnCreate();
+        App = Application.Current;
         return null;
     });
 
