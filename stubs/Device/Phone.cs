@@ -183,6 +183,9 @@ public sealed class Phone
             case Button button:
                 screen.AppendLine($"Button{name}: {button.Text}");
                 return;
+            case WebView { Source: not null } web:
+                screen.AppendLine($"WebView{name}: {web.Source.Url}");
+                return;
             case Picker picker:
                 var items = picker.DisplayedItems.Select((item, i) => i == picker.SelectedIndex ? $"[{item}]" : item);
                 screen.AppendLine($"Picker{name} \"{picker.Title}\": {string.Join(" | ", items)}");

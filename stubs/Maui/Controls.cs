@@ -122,7 +122,17 @@ public class ActivityIndicator : View
 
 public class BoxView : View { }
 
-public class WebView : View { }
+public class WebView : View
+{
+    public WebViewSource Source { get; set; }
+}
+
+// The address a WebView shows; the stand-in loads nothing.
+public class WebViewSource
+{
+    public string Url { get; init; }
+    public static implicit operator WebViewSource(string url) => new() { Url = url };
+}
 
 public class Layout : View
 {

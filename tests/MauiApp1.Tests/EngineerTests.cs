@@ -76,6 +76,7 @@ public class EngineerTests
     public void IssueStock_TakesStockAndSolvesTheComplaintWithThePosition()
     {
         using var session = AtComplaintSolved();
+        Assert.Contains("WebView MapWebView: https://maps.google.com/maps?q=12.5,77.25&z=15&output=embed\nLabel lblLocation: Latitude: 12.5, Longitude: 77.25", session.Screen);
         var screen = session.Do("pick Select Type Router", "type Enter Stock Quantity 3", "enter Enter Stock Quantity");
         Assert.Contains("!! Alert Success: Stock quantity accepted: 3. [OK]", screen);
 

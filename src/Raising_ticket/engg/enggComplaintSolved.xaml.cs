@@ -346,7 +346,26 @@ public partial class enggComplaintSolved : ContentPage
     }
 
 
-    private void LoadGoogleMap()
+    private async void LoadGoogleMap()
     {
+        try
+        {
+            var location = await Geolocation.GetLastKnownLocationAsync() ??
+                           await Geolocation.GetLocationAsync(new GeolocationRequest(GeolocationAccuracy.Medium));
+
+            if (location != null)
+            {
+                var lat = location.Latitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
+                var lng = location.Longitude.ToString(System.Globalization.CultureInfo.InvariantCulture);
+
+                lblLocation.Text = $"Latitude: {lat}, Longitude: {lng}";
+                lblLocation.IsVisible = true;
+                MapWebView.Source = $"https://maps.google.com/maps?q={lat},{lng}&z=15&output=embed";
+            }
+        }
+        catch (Exception ex)
+        {
+            await DisplayAlert("Exception", ex.Message, "OK");
+        }
     }
 }
