@@ -3,10 +3,8 @@
 // runs: the application's OnCreate builds the MauiApp, then the launcher activity's OnCreate makes the App from it.
 namespace Android.App
 {
-    [AttributeUsage(AttributeTargets.Class)]
     public sealed class ApplicationAttribute : Attribute { }
 
-    [AttributeUsage(AttributeTargets.Class)]
     public sealed class ActivityAttribute : Attribute
     {
         public string Theme { get; set; }
@@ -45,13 +43,13 @@ namespace Microsoft.Maui
         // The stand-in has no Java object, so the handle is not kept.
         protected MauiApplication(IntPtr handle, Android.Runtime.JniHandleOwnership ownership) { }
 
-        public static MauiApplication Current { get; private set; }
+        internal static MauiApplication Current { get; private set; }
 
         internal Hosting.MauiApp MauiApp { get; private set; }
 
         protected abstract Hosting.MauiApp CreateMauiApp();
 
-        public virtual void OnCreate()
+        public void OnCreate()
         {
             Current = this;
             MauiApp = CreateMauiApp();
@@ -61,6 +59,6 @@ namespace Microsoft.Maui
     public class MauiAppCompatActivity
     {
         // Opening the window: the App that the MauiApp registers is made, and becomes Application.Current.
-        public virtual void OnCreate() => MauiApplication.Current.MauiApp.CreateApplication();
+        public void OnCreate() => MauiApplication.Current.MauiApp.CreateApplication();
     }
 }
