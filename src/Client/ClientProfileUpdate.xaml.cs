@@ -1,4 +1,5 @@
 using System;
+using System.Net.Http.Json;
 using System.Text.Json;
 using MauiApp1.Services;
 
@@ -41,10 +42,7 @@ public partial class ClientProfileUpdate : ContentPage
 
         try
         {
-            string safeClientId = Uri.EscapeDataString(Id);
-            string safePassword = Uri.EscapeDataString(CPasswordConfirm);
-
-            string url = $"{ApiConfig.BaseUrl}/API/UpdateClientLogin?CleintID={safeClientId}&CPassword={safePassword}";
+            string url = $"{ApiConfig.BaseUrl}/API/UpdateClientLogin";
 
 
             _httpClient.DefaultRequestHeaders.Authorization =
@@ -52,7 +50,7 @@ public partial class ClientProfileUpdate : ContentPage
             _httpClient.DefaultRequestHeaders.Accept.Add(
                       new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json")
             );
-            var response = await _httpClient.GetAsync(url);
+            var response = await _httpClient.PostAsJsonAsync(url, new { CleintID = Id, CPassword = CPasswordConfirm });
             if (response.IsSuccessStatusCode)
             {
                 var content = await response.Content.ReadAsStringAsync();

@@ -40,15 +40,11 @@ namespace MauiApp1
                     return;
                 }
 
-                // ترميز البيانات لتفادي مشاكل التنسيق
-                var encodedEmail = Uri.EscapeDataString(email);
-                var encodedPassword = Uri.EscapeDataString(password);
-
                 // بناء العنوان
-                string apiUrl = $"{ApiConfig.BaseUrl}/API/GetLoginAuth?email={encodedEmail}&passowrd={encodedPassword}";
+                string apiUrl = $"{ApiConfig.BaseUrl}/API/GetLoginAuth";
 
-                // إرسال الطلب GET
-                HttpResponseMessage response = await _httpClient.GetAsync(apiUrl);
+                // إرسال الطلب POST
+                HttpResponseMessage response = await _httpClient.PostAsJsonAsync(apiUrl, new { email, passowrd = password });
 
                 if (response.IsSuccessStatusCode)
                 {

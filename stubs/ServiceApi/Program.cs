@@ -1,5 +1,5 @@
 // Stand-in for the ServiceDesk REST API server (and its sign-in side): the endpoints the app calls, under the
-// app's own paths and query names, working on users, companies, categories, stock and complaints kept in memory.
+// app's own paths, query and body names, working on users, companies, categories, stock and complaints kept in memory.
 // Lists answer {"data": "<JSON of {\"Table\": [rows]}>"}, other successes {"data": <int>}, refusals a 4xx with a message.
 // Start: dotnet run --project stubs/ServiceApi --urls http://127.0.0.1:5080
 using System.Text.Json;
@@ -34,6 +34,8 @@ namespace ServiceApi
         public string FeedbackRemarks { get; set; }
     }
 
+    public record Login(string email, string passowrd);
+    public record NewPassword(string CleintID, string CPassword);
     public record NewClient(string FirstName, string LastName, string CompanyName, string CompanyAddress, string FullName, string ContactNo, string Email, string Password);
     public record NewComplaint(int CategoryID, int SubCategoryID, string Description, int CreatedBy);
     public record IssueStock(int Id, int IssueQuantity, double Latitude, double Longitude, int EnggId, int ComplaintID);
@@ -92,8 +94,8 @@ namespace ServiceApi
             store ??= new Store();
             var api = app.MapGroup("/API").AddEndpointFilter(async (context, next) => { lock (store) return next(context).AsTask().Result; });
 
-            api.MapGet("GetLoginAuth", (string email, string passowrd) =>
-                store.Users.FirstOrDefault(u => u.Email == email && u.Password == passowrd) is { } user
+            api.MapPost("GetLoginAuth", (Login login) =>
+                store.Users.FirstOrDefault(u => u.Email == login.email && u.Password == login.passowrd) is { } user
                     ? Table([user], Guid.NewGuid().ToString("N"))
                     : Refuse(401, "Wrong e-mail or password."));
 
@@ -108,11 +110,11 @@ namespace ServiceApi
                 return Data(user.Id);
             });
 
-            api.MapGet("UpdateClientLogin", (string CleintID, string CPassword) =>
+            api.MapPost("UpdateClientLogin", (NewPassword password) =>
             {
-                if (store.Users.FirstOrDefault(u => u.Id.ToString() == CleintID) is not { } user)
-                    return Refuse(404, $"No user {CleintID}.");
-                user.Password = CPassword;
+                if (store.Users.FirstOrDefault(u => u.Id.ToString() == password.CleintID) is not { } user)
+                    return Refuse(404, $"No user {password.CleintID}.");
+                user.Password = password.CPassword;
                 return Data(user.Id);
             });
 

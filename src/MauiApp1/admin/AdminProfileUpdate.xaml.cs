@@ -1,5 +1,6 @@
 using System;
 using System.Net.Http;
+using System.Net.Http.Json;
 using System.Text.Json;
 using Microsoft.Maui.Controls;
 using Microsoft.Maui.Storage;
@@ -40,12 +41,9 @@ public partial class AdminProfileUpdate : ContentPage
         }
         try
         {
-            var encodedCP = Uri.EscapeDataString(Id ?? "");
-            var encodedPass = Uri.EscapeDataString(cpass ?? "");
+            string data = $"{ApiConfig.BaseUrl}/API/UpdateClientLogin";
 
-            string data = $"{ApiConfig.BaseUrl}/API/UpdateClientLogin?CleintID=" + encodedCP + "&CPassword=" + encodedPass;
-
-            HttpResponseMessage response = await _httpClient.GetAsync(data);
+            HttpResponseMessage response = await _httpClient.PostAsJsonAsync(data, new { CleintID = Id, CPassword = cpass });
 
             if (response.IsSuccessStatusCode)
             {
