@@ -66,7 +66,7 @@ public partial class ClientNewProfile : ContentPage
         string LastName = EntryLastName.Text?.Trim();
         string CompanyName = EntryCompanyName.Text?.Trim();
         string CompanyAddress = EntryCompanyAddress.Text?.Trim();
-        string FullName = FirstName + LastName?.Trim();
+        string FullName = FirstName + " " + LastName?.Trim();
         string ContactNo = EntryContactNo.Text?.Trim();
         string Email = EntryEmailaddress.Text?.Trim();
         string Password = EntryEmailpassword.Text?.Trim();
@@ -112,7 +112,10 @@ public partial class ClientNewProfile : ContentPage
                 await DisplayAlert("Success", $"Your Profile Update successfully.", "OK");
                 await Navigation.PushAsync(new ClientMainPage());
             }
-          
+            else
+            {
+                ResultLabel.Text = "Error: " + await response.Content.ReadAsStringAsync();
+            }
         }
         catch(Exception ex) 
         {

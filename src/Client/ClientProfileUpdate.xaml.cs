@@ -34,7 +34,7 @@ public partial class ClientProfileUpdate : ContentPage
         string CPassword = EntryPasword.Text?.Trim() ?? "";
         string CPasswordConfirm = EntryConfirmPasword.Text?.Trim() ?? "";
 
-        if(CPassword != CPasswordConfirm)
+        if(CPassword == "" || CPassword != CPasswordConfirm)
         {
             await DisplayAlert("Success", "Please enter both Password and Confirm password should be Same.", "OK");
             return;

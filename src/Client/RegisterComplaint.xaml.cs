@@ -294,7 +294,10 @@ public partial class RegisterComplaint : ContentPage
 
                 await Navigation.PushAsync(new ClientMainPage());
             }
-
+            else
+            {
+                ResultLabel.Text = "Error: " + await response.Content.ReadAsStringAsync();
+            }
         }
         catch (Exception ex)
         {

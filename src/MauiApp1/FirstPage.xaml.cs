@@ -17,20 +17,27 @@ namespace MauiApp1
             LoadCategories();
         }
 
-        private void LoadCategories()
+        private async void LoadCategories()
         {
-            using var con = new SqlConnection(connectionString);
-            con.Open();
-
-            SqlCommand cmd = new SqlCommand("SELECT CategoryID, CategoryName FROM Categories", con);
-            SqlDataReader reader = cmd.ExecuteReader();
-
-            while (reader.Read())
+            try
             {
-                int id = reader.GetInt32(0);
-                string name = reader.GetString(1);
-                categories[id] = name;
-                categoryPicker.Items.Add(name);
+                using var con = new SqlConnection(connectionString);
+                await con.OpenAsync();
+
+                SqlCommand cmd = new SqlCommand("SELECT CategoryID, CategoryName FROM Categories", con);
+                SqlDataReader reader = await cmd.ExecuteReaderAsync();
+
+                while (await reader.ReadAsync())
+                {
+                    int id = reader.GetInt32(0);
+                    string name = reader.GetString(1);
+                    categories[id] = name;
+                    categoryPicker.Items.Add(name);
+                }
+            }
+            catch (Exception ex)
+            {
+                await DisplayAlert("Error", ex.Message, "OK");
             }
         }
 

@@ -37,7 +37,7 @@ namespace ServiceApi
     public record Login(string email, string passowrd);
     public record NewPassword(string CleintID, string CPassword);
     public record NewClient(string FirstName, string LastName, string CompanyName, string CompanyAddress, string FullName, string ContactNo, string Email, string Password);
-    public record NewComplaint(int CategoryID, int SubCategoryID, string Description, int CreatedBy);
+    public record NewComplaint(int CategoryID, int SubCategoryID, string Description, string CreatedBy);
     public record IssueStock(int Id, int IssueQuantity, double Latitude, double Longitude, int EnggId, int ComplaintID);
     public record Feedback(int ComplaintId, double rating, string Remarks);
 
@@ -127,7 +127,7 @@ namespace ServiceApi
 
             api.MapPost("SaveClientComplaint", (NewComplaint complaint) =>
             {
-                if (store.Users.FirstOrDefault(u => u.Id == complaint.CreatedBy) is not { } user)
+                if (store.Users.FirstOrDefault(u => u.Id.ToString() == complaint.CreatedBy) is not { } user)
                     return Refuse(404, $"No user {complaint.CreatedBy}.");
                 var saved = new Complaint(store.Complaints.Count + 1, complaint.CategoryID, complaint.SubCategoryID, complaint.Description, DateTime.Now, user.Id, user.FirmId);
                 store.Complaints.Add(saved);

@@ -25,7 +25,7 @@ public class ClientTests
 
         Assert.StartsWith("=== ClientMainPage", session.Do("tap OK"));
         var user = session.Store.Users.Single(u => u.Email == "ravi@bolt.in");
-        Assert.Equal(("client", "RaviKumar", "9123456780", "secret"), (user.Role, user.Conpersonname, user.Contactpernumber, user.Password));
+        Assert.Equal(("client", "Ravi Kumar", "9123456780", "secret"), (user.Role, user.Conpersonname, user.Contactpernumber, user.Password));
         Assert.Contains(session.Store.Firms, f => f.Id == user.FirmId && f.Comname == "Bolt Works" && f.ComAddress == "4 Mill Lane");
     }
 
@@ -37,6 +37,8 @@ public class ClientTests
 
         Assert.Contains("Label ResultLabel: Please enter both email and password.", session.Do("tap Create New User"));
         Assert.DoesNotContain(session.Store.Users, u => u.Role == "client");
+        session.Do("type EntryEmailpassword secret", "type EntryEmailaddress engg@servicedesk.test");
+        Assert.Contains("Label ResultLabel: Error: The e-mail engg@servicedesk.test is taken.", session.Do("tap Create New User"));
 
         var page = (ClientNewProfile)session.Phone.Top;
         var contact = page.FindByName<Entry>("EntryContactNo");
@@ -100,6 +102,8 @@ public class ClientTests
         Assert.Contains("Label ResultLabel: Please select a category.", session.Do("tap Submit Complaint"));
         session.Do("pick categoryPicker Printer", "type descriptionEditor");
         Assert.Contains("Label ResultLabel: Please enter both email and password.", session.Do("tap Submit Complaint"));
+        session.Store.Users.RemoveAll(u => u.Id == 10);
+        Assert.Contains("Label ResultLabel: Error: No user 10.", session.Do("type descriptionEditor Toner empty", "tap Submit Complaint"));
         Assert.Empty(session.Store.Complaints);
         Assert.StartsWith("=== ClientMainPage", session.Do("tap Home"));
     }
@@ -127,7 +131,8 @@ public class ClientTests
         var screen = session.Do("tap Update Profile");
         Assert.Contains("Entry EntryEmailID \"Enter Email\": asha@acme.in", screen);
 
-        screen = session.Do("type EntryPasword new1", "type EntryConfirmPasword new2", "tap Update Password");
+        Assert.Contains("Confirm password should be Same.", session.Do("tap Update Password"));
+        screen = session.Do("tap OK", "type EntryPasword new1", "type EntryConfirmPasword new2", "tap Update Password");
         Assert.Contains("Confirm password should be Same.", screen);
         Assert.Equal("pw1", session.Store.Users.Single(u => u.Id == 10).Password);
 
@@ -157,9 +162,12 @@ public class ClientTests
         Assert.Contains("Label ResultLabel: Please enter your remarks.", screen);
         Assert.Equal("Solved", session.Store.Complaints[0].Com_Status);
 
-        session.Do("type EditorRemarks Quick fix", "tap Submit Feedback");
-        Assert.StartsWith("=== ClientMainPage", session.Do("tap OK"));
         var complaint = session.Store.Complaints[0];
+        session.Store.Complaints.Clear();
+        Assert.Contains("Label ResultLabel: Error: No complaint 1.", session.Do("type EditorRemarks Quick fix", "tap Submit Feedback"));
+        session.Store.Complaints.Add(complaint);
+        session.Do("tap Submit Feedback");
+        Assert.StartsWith("=== ClientMainPage", session.Do("tap OK"));
         Assert.Equal(("Closed", 4.0, "Quick fix"), (complaint.Com_Status, complaint.Rating, complaint.FeedbackRemarks));
         Assert.Contains("ListView: 0 items", session.Do("tap Complaint Feedback View"));
     }

@@ -56,6 +56,10 @@ namespace MauiApp1.Client
                     await DisplayAlert("Success", "Thank you for your feedback.", "OK");
                     await Navigation.PushAsync(new ClientMainPage());
                 }
+                else
+                {
+                    ResultLabel.Text = "Error: " + await response.Content.ReadAsStringAsync();
+                }
             }
             catch (Exception ex)
             {

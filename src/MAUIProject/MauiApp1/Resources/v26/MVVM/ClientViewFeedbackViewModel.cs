@@ -108,7 +108,7 @@ namespace MauiApp1.MVVM
 
             catch (Exception ex)
             {
-                Console.WriteLine("Error fetching complaint categories: " + ex.Message);
+                await Application.Current.MainPage.DisplayAlert("Error", "Error fetching solved complaints: " + ex.Message, "OK");
             }
         }
 
