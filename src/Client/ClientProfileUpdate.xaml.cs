@@ -54,9 +54,13 @@ public partial class ClientProfileUpdate : ContentPage
             if (response.IsSuccessStatusCode)
             {
                 var content = await response.Content.ReadAsStringAsync();
-                var result = JsonDocument.Parse(content);
+                using var result = JsonDocument.Parse(content);
                 await DisplayAlert("Success", "Your Password update successfully!.", "OK");
                 await Navigation.PushAsync(new ClientMainPage());
+            }
+            else
+            {
+                await DisplayAlert("Error", await response.Content.ReadAsStringAsync(), "OK");
             }
         }
         catch (Exception ex)

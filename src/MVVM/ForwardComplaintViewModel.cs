@@ -78,7 +78,7 @@ namespace MauiApp1.MVVM
             }
             catch (Exception ex)
             {
-                System.Console.WriteLine("Error fetching complaint categories: " + ex.Message);
+                await Application.Current.MainPage.DisplayAlert("Error", "Error fetching pending complaints: " + ex.Message, "OK");
             }
         }
 

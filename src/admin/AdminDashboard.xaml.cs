@@ -35,13 +35,13 @@ namespace MauiApp1.admin
             await Navigation.PushAsync(new AdminProfileUpdate());
         }
 
-        private async void Logout_Clicked(object sender, EventArgs e)
+        private void Logout_Clicked(object sender, EventArgs e)
         {
             // Clear saved login
             Preferences.Clear();
 
             // Navigate back to login page
-            await Navigation.PushAsync(new LoginPage());
+            Application.Current.MainPage = new NavigationPage(new LoginPage());
         }
 
         private async void ForwardComplaint_Clicked(object sender, EventArgs e)

@@ -15,6 +15,7 @@ public class AdminTests
         Assert.StartsWith("=== ForwardComplaint", session.Do("tap Forward Complaint"));
         Assert.StartsWith("=== AdminProfileUpdate", session.Do("tap Home", "tap Profile Update"));
         Assert.StartsWith("=== LoginPage", session.Do("tap Home", "tap Logout#2"));
+        Assert.StartsWith("=== LoginPage", session.Do("back"));
         Assert.False(Preferences.ContainsKey("Id"));
     }
 

@@ -71,6 +71,7 @@ public class ClientTests
         Assert.StartsWith("=== ClientProfileUpdate", session.Do("tap Home", "tap Update Profile"));
         Assert.StartsWith("=== ClientFeedbackView", session.Do("tap Home", "tap Complaint Feedback View"));
         Assert.StartsWith("=== LoginPage", session.Do("tap Home", "tap Logout"));
+        Assert.StartsWith("=== LoginPage", session.Do("back"));
         Assert.False(Preferences.ContainsKey("UserName"));
     }
 

@@ -39,10 +39,10 @@ public partial class ClientMainPage : ContentPage
 	{
 		await Navigation.PushAsync(new RegisterComplaint());
 	}
-	private async void Button_Logout_Clicked(object sender, EventArgs e)
+	private void Button_Logout_Clicked(object sender, EventArgs e)
 	{
 		Preferences.Clear(); // make session login out 
-		await Navigation.PushAsync(new LoginPage());
+		Application.Current.MainPage = new NavigationPage(new LoginPage());
 	}
 	private async void ImageShowComplaint_Clicked(object sender, EventArgs e)
 	{

@@ -34,7 +34,7 @@ public partial class AdminProfileUpdate : ContentPage
         var pass = EntryPasword.Text?.Trim() ?? "";
         var cpass = EntryConfirmPasword.Text?.Trim() ?? "";
 
-        if (pass != cpass)
+        if (pass == "" || pass != cpass)
         {
             await DisplayAlert("Success", "Please enter both Password and Confirm password should be Same.", "OK");
             return;
@@ -48,10 +48,15 @@ public partial class AdminProfileUpdate : ContentPage
             if (response.IsSuccessStatusCode)
             {
                 string responseContent = await response.Content.ReadAsStringAsync();
-                var result = JsonDocument.Parse(responseContent).RootElement.GetProperty("data");
+                using var document = JsonDocument.Parse(responseContent);
+                var result = document.RootElement.GetProperty("data");
                 var empid = result.GetInt32();
                 await DisplayAlert("Success", "Your Password update successfully!.", "OK");
                 await Navigation.PushAsync(new AdminDashboard());
+            }
+            else
+            {
+                await DisplayAlert("Error", await response.Content.ReadAsStringAsync(), "OK");
             }
         }
         catch (Exception ex)
