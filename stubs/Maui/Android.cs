@@ -11,7 +11,6 @@ namespace Android.App
         public bool MainLauncher { get; set; }
         public Android.Content.PM.ConfigChanges ConfigurationChanges { get; set; }
         public string Label { get; set; }
-        public bool NoHistory { get; set; }
     }
 }
 
