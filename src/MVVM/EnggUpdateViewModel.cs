@@ -69,7 +69,7 @@ namespace MauiApp1.MVVM
                 }
             catch (Exception ex)
                 {
-                System.Console.WriteLine("Error fetching complaint categories: " + ex.Message);
+                await Application.Current.MainPage.DisplayAlert("Error", "Error fetching complaint categories: " + ex.Message, "OK");
                 }
 
 
@@ -103,6 +103,7 @@ namespace MauiApp1.MVVM
             {
             var apiUrl = $"{ApiConfig.BaseUrl}/API/GetFirmDropdown";
             _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            _httpClient.DefaultRequestHeaders.Accept.Clear();
             _httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
 
             try
@@ -132,7 +133,7 @@ namespace MauiApp1.MVVM
                 }
             catch (Exception ex)
                 {
-                System.Console.WriteLine("Error fetching complaint categories: " + ex.Message);
+                await Application.Current.MainPage.DisplayAlert("Error", "Error fetching firms: " + ex.Message, "OK");
                 }
             }
 

@@ -22,6 +22,7 @@ public class EngineerTests
         Assert.StartsWith("=== enggInProgressComplaint", session.Do("tap Home", "tap Complaint Action"));
         Assert.StartsWith("=== enggProfileUpdate", session.Do("tap Home", "tap Profile Update"));
         Assert.StartsWith("=== LoginPage", session.Do("tap Home", "tap Logout"));
+        Assert.StartsWith("=== LoginPage", session.Do("back"));
         Assert.False(Preferences.Get("IsLoggedIn", false));
     }
 
@@ -103,10 +104,15 @@ public class EngineerTests
         screen = session.Do("type Enter Stock Quantity two", "enter Enter Stock Quantity");
         Assert.Contains("!! Alert Invalid Input: Please enter a valid numeric stock quantity. [OK]", screen);
 
-        session.Do("tap OK", "type Enter Stock Quantity 1", "tap Add More", "pick Select Type#2 Camera", "type Enter Stock Quantity#2 2");
+        session.Do("tap OK", "tap Add More", "pick Select Type#2 Camera", "type Enter Stock Quantity 4");
+        Assert.Contains("!! Alert Success: Stock quantity accepted: 4. [OK]", session.Do("enter Enter Stock Quantity"));
+        session.Do("tap OK", "type Enter Stock Quantity#2 2");
         Assert.DoesNotContain("Remove", session.Do("tap Remove"));
-        session.Do("tap Complaint Submit", "tap OK");
-        Assert.Equal((3, 3), (session.Store.SubCategories.Single(s => s.SubCategoryID == 7).bal, session.Store.SubCategories.Single(s => s.SubCategoryID == 17).bal));
+        screen = session.Do("type Enter Stock Quantity 5", "tap Complaint Submit");
+        Assert.Contains("!! Alert Invalid Input: Router: enter a whole stock quantity within the balance (4). [OK]", screen);
+        Assert.Equal("In Progress", session.Store.Complaints[0].Com_Status);
+        session.Do("tap OK", "type Enter Stock Quantity 4", "tap Complaint Submit", "tap OK");
+        Assert.Equal((0, 3), (session.Store.SubCategories.Single(s => s.SubCategoryID == 7).bal, session.Store.SubCategories.Single(s => s.SubCategoryID == 17).bal));
     }
 
     [Fact]
@@ -132,6 +138,10 @@ public class EngineerTests
 
         Assert.Contains("Label ResultLabel: Please select a category.", session.Do("tap Update Profile"));
         session.Do("pick categoryPicker Printer", "pick firmPicker Acme Ltd");
+        var engineer = session.Store.Users.Single(u => u.Id == 2);
+        session.Store.Users.Remove(engineer);
+        Assert.Contains("Label ResultLabel: Error: No engineer 2.", session.Do("tap Update Profile"));
+        session.Store.Users.Add(engineer);
         Assert.Contains("!! Alert Success: Your profile now serves Printer. [OK]", session.Do("tap Update Profile"));
         Assert.StartsWith("=== enggDashboard", session.Do("tap OK"));
 

@@ -154,7 +154,7 @@ public partial class enggComplaintSolved : ContentPage
         };
         stockEntry.Completed += (sender, e) =>
         {
-            if (decimal.TryParse(Preferences.Get("Balance", "0"), out decimal balance) && decimal.TryParse(stockEntry.Text, out decimal quantity))
+            if (decimal.TryParse(Preferences.Get("Balance" + (stockPicker.SelectedItem as ComplaintSubCategory)?.SubCategoryID, "0"), out decimal balance) && int.TryParse(stockEntry.Text, out int quantity))
             {
                 if (quantity > balance)
                 {
@@ -205,9 +205,11 @@ public partial class enggComplaintSolved : ContentPage
     private async Task GetBalanceAsync(int categoryId)
     {
         var apiEndpoint = $"{ApiConfig.BaseUrl}/API/GetSubCategoryBalance?SubCategoryID={categoryId}";
+        Preferences.Remove("Balance" + categoryId);
 
         // Configure headers
         _httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
+        _httpClient.DefaultRequestHeaders.Accept.Clear();
         _httpClient.DefaultRequestHeaders.Accept.Add(new System.Net.Http.Headers.MediaTypeWithQualityHeaderValue("application/json"));
 
         try
@@ -239,13 +241,17 @@ public partial class enggComplaintSolved : ContentPage
                     var balance = innerResponse?.Table?.Count > 0 && innerResponse.Table[0]?.bal != null
                                     ? innerResponse.Table[0].bal.Value.ToString()
                                     : "0";
-                    Preferences.Set("Balance", balance);
+                    Preferences.Set("Balance" + categoryId, balance);
                 }
                 else
                 {
                     // Display error if "Data" is null
                     await Application.Current.MainPage.DisplayAlert("Error", "No balance data available.", "OK");
                 }
+            }
+            else
+            {
+                throw new Exception($"API Error: {response.StatusCode}");
             }
         }
         catch (Exception ex)
@@ -291,7 +297,12 @@ public partial class enggComplaintSolved : ContentPage
                 if (stockPicker.SelectedItem is ComplaintSubCategory selectedSubCategory)
                 {
                     var typeId = selectedSubCategory.SubCategoryID.ToString(); // Get the ID instead of the name
-                    var quantity = int.TryParse(stockEntry.Text, out var qty) ? qty : 0;
+                    var balance = decimal.Parse(Preferences.Get("Balance" + typeId, "0"));
+                    if (!int.TryParse(stockEntry.Text, out var quantity) || quantity > balance)
+                    {
+                        await DisplayAlert("Invalid Input", $"{selectedSubCategory.SubCategoryName}: enter a whole stock quantity within the balance ({balance}).", "OK");
+                        return;
+                    }
 
 
                     stockEntriesToInsert.Add(new IssueStock

@@ -40,10 +40,10 @@ namespace MauiApp1.engg
 
             await Navigation.PushAsync(new enggProfileUpdate());
         }
-        private async void Logout_Clicked(object sender, EventArgs e)
+        private void Logout_Clicked(object sender, EventArgs e)
         {
             Preferences.Clear();
-            await Navigation.PushAsync(new LoginPage());
+            Application.Current.MainPage = new NavigationPage(new LoginPage());
         }
 
     }

@@ -50,6 +50,10 @@ namespace MauiApp1.engg
                     await DisplayAlert("Success", $"Your profile now serves {profile?.CategoryName}.", "OK");
                     await Navigation.PushAsync(new enggDashboard());
                 }
+                else
+                {
+                    ResultLabel.Text = "Error: " + await response.Content.ReadAsStringAsync();
+                }
             }
             catch (Exception ex)
             {

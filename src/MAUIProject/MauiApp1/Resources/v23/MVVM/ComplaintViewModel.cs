@@ -94,7 +94,7 @@ namespace MauiApp1.MVVM
 
             catch (Exception ex)
             {
-                Console.WriteLine("Error fetching complaint categories: " + ex.Message);
+                await Application.Current.MainPage.DisplayAlert("Error", "Error fetching complaint categories: " + ex.Message, "OK");
             }
         }
 
@@ -124,6 +124,7 @@ namespace MauiApp1.MVVM
         {
             string url = $"{ApiConfig.BaseUrl}/API/GetFirmDropdown";
             _httpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", token);
+            _httpClient.DefaultRequestHeaders.Accept.Clear();
             _httpClient.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             try
             {
@@ -160,7 +161,7 @@ namespace MauiApp1.MVVM
 
             catch (Exception ex)
             {
-                Console.WriteLine("Error fetching complaint categories: " + ex.Message);
+                await Application.Current.MainPage.DisplayAlert("Error", "Error fetching firms: " + ex.Message, "OK");
             }
         }
 

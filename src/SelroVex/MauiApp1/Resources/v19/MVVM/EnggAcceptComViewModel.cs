@@ -107,7 +107,7 @@ namespace MauiApp1.MVVM
 
             catch (Exception ex)
             {
-                Console.WriteLine("Error fetching complaint categories: " + ex.Message);
+                await Application.Current.MainPage.DisplayAlert("Error", "Error fetching complaints offered: " + ex.Message, "OK");
             }
         }
 
