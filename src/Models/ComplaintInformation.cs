@@ -1,23 +1,27 @@
+using System;
+
 namespace MauiApp1.Models
 {
-    public class ComplaintFeedback
+    public class ComplaintInformation
     {
-        public string ComplaintId { get; set; }
-        public double rating { get; set; }
-        public string Remarks { get; set; }
+        public int ComplaintID { get; set; }
+        public string CategoryName { get; set; }
+        public string SubCategoryName { get; set; }
+        public string Com_Remarks { get; set; }
+        public DateTime CreatedDate { get; set; }
+        public string Com_Status { get; set; }
+        public string EnggName { get; set; }
 
+        public int UserID { get; set; }
     }
 
-    public class ApiResponseComplaintFeedback
+    public class ApiResponseCleintComplaintInfo
     {
-        public List<ComplaintFeedback> Table { get; set; }
+        public List<ComplaintInformation> Table { get; set; }
     }
 
-    public class OuterResponseComplaintFeedback
+    public class OuterResponseCleintComplaintInfo
     {
         public string Data { get; set; } // inner serialized JSON string
     }
-
-
-
 }
