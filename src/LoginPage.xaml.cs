@@ -70,13 +70,12 @@ namespace MauiApp1
                         {
                             user.token = outerResponse.token;
 
-                            string iid = Convert.ToString(user.Id);
                             Preferences.Set("IsLoggedIn", true);
                             Preferences.Set("UserName", user.Conpersonname);
                             Preferences.Set("UserRole", user.Role);
                             Preferences.Set("Email", user.Email);
                             Preferences.Set("Mobile", user.Contactpernumber);
-                            Preferences.Set("Id", iid);
+                            Preferences.Set("Id", Convert.ToString(user.Id));
                             Preferences.Set("UserToken", user.token);
                             if (user.Role == "engg")
                             {

@@ -16,9 +16,9 @@ public partial class ClientMainPage : ContentPage
 		Shell.SetBackButtonBehavior(this, new BackButtonBehavior { IsVisible = false });
         NavigationPage.SetHasBackButton(this, false);
 		NavigationPage.SetHasNavigationBar(this, false);
-        string str = Preferences.Get("Id", "User");
-        string value = Preferences.Get("UserName", "User");
-        WelcomeLabel.Text = "Welcome, " + value + "!";
+        string userId = Preferences.Get("Id", "User");
+        string userName = Preferences.Get("UserName", "User");
+        WelcomeLabel.Text = "Welcome, " + userName + "!";
         // Images
         ImageItems = new ObservableCollection<ImageItem>
 		{

@@ -106,8 +106,7 @@ public partial class ClientNewProfile : ContentPage
                
                 string resultJson = await response.Content.ReadAsStringAsync();
                 var result = JsonDocument.Parse(resultJson).RootElement;
-                var result4 = result.GetProperty("data");
-                int result3 = result4.GetInt32();
+                int clientId = result.GetProperty("data").GetInt32();
 
                 await DisplayAlert("Success", $"Your Profile Update successfully.", "OK");
                 await Navigation.PushAsync(new ClientMainPage());

@@ -15,7 +15,7 @@ public partial class AdminProfileUpdate : ContentPage
 	{
 		InitializeComponent();
         _httpClient = new HttpClient();
-        var Email = Preferences.Get("Id", "User");
+        var Id = Preferences.Get("Id", "User");
         var UserName = Preferences.Get("UserName", "User");
         Logininfo.Text = $"Welcome, {UserName}!";
         EntryEmailID.Text = Preferences.Get("Email", "User");
@@ -41,9 +41,9 @@ public partial class AdminProfileUpdate : ContentPage
         }
         try
         {
-            string data = $"{ApiConfig.BaseUrl}/API/UpdateClientLogin";
+            string url = $"{ApiConfig.BaseUrl}/API/UpdateClientLogin";
 
-            HttpResponseMessage response = await _httpClient.PostAsJsonAsync(data, new { CleintID = Id, CPassword = cpass });
+            HttpResponseMessage response = await _httpClient.PostAsJsonAsync(url, new { CleintID = Id, CPassword = cpass });
 
             if (response.IsSuccessStatusCode)
             {

@@ -138,10 +138,10 @@ public partial class enggComplaintSolved : ContentPage
             if (stockPicker.SelectedIndex != -1) // Ensure a valid item is selected
             {
                 var selectedItem = ComplaintSubCategories[stockPicker.SelectedIndex];
-                int categoryId = selectedItem.SubCategoryID; // Get CategoryId from selected item
+                int subCategoryId = selectedItem.SubCategoryID; // Get SubCategoryId from selected item
 
                 // Fetch and update balance dynamically
-                await GetBalanceAsync(categoryId);
+                await GetBalanceAsync(subCategoryId);
             }
         };
 
@@ -202,10 +202,10 @@ public partial class enggComplaintSolved : ContentPage
         public decimal BalanceAmount { get; set; } // Make sure it matches the JSON structure
     }
 
-    private async Task GetBalanceAsync(int categoryId)
+    private async Task GetBalanceAsync(int subCategoryId)
     {
-        var apiEndpoint = $"{ApiConfig.BaseUrl}/API/GetSubCategoryBalance?SubCategoryID={categoryId}";
-        Preferences.Remove("Balance" + categoryId);
+        var apiEndpoint = $"{ApiConfig.BaseUrl}/API/GetSubCategoryBalance?SubCategoryID={subCategoryId}";
+        Preferences.Remove("Balance" + subCategoryId);
 
         // Configure headers
         _httpClient.DefaultRequestHeaders.Authorization = new System.Net.Http.Headers.AuthenticationHeaderValue("Bearer", token);
@@ -241,7 +241,7 @@ public partial class enggComplaintSolved : ContentPage
                     var balance = innerResponse?.Table?.Count > 0 && innerResponse.Table[0]?.bal != null
                                     ? innerResponse.Table[0].bal.Value.ToString()
                                     : "0";
-                    Preferences.Set("Balance" + categoryId, balance);
+                    Preferences.Set("Balance" + subCategoryId, balance);
                 }
                 else
                 {
