@@ -57,7 +57,7 @@ namespace MauiApp1.Client
         public async Task CallApiAsync(int Id)
         {
             string ComId = Convert.ToString(Id);
-            if (string.IsNullOrWhiteSpace(ComId.ToString()))
+            if (string.IsNullOrWhiteSpace(ComId))
                 return;
             try
             {

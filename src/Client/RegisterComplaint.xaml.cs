@@ -246,7 +246,7 @@ public partial class RegisterComplaint : ContentPage
         }
         var Desc = descriptionEditor.Text;
         string userId = Preferences.Get("Id", "User");
-        if (string.IsNullOrWhiteSpace(selectedCategory.CategoryID.ToString()) || string.IsNullOrWhiteSpace(SubCategoryID.ToString())|| string.IsNullOrWhiteSpace(Desc))
+        if (string.IsNullOrWhiteSpace(selectedCategory.CategoryID.ToString()) || string.IsNullOrWhiteSpace(SubCategoryID)|| string.IsNullOrWhiteSpace(Desc))
         {
             ResultLabel.Text = "Please enter both email and password.";
             return;
@@ -258,7 +258,7 @@ public partial class RegisterComplaint : ContentPage
    JsonConvert.SerializeObject(new
    {
        CategoryID = selectedCategory.CategoryID,
-       SubCategoryID = SubCategoryID.ToString(),
+       SubCategoryID = SubCategoryID,
        Description = Desc,
        CreatedBy = userId
    }),

@@ -60,7 +60,7 @@ public partial class ShowComplaint : ContentPage
     {
         string ComplaintID = Convert.ToString(Id);
         Preferences.Set("ComplaintID", ComplaintID);
-        if (string.IsNullOrWhiteSpace(ComplaintID.ToString()))
+        if (string.IsNullOrWhiteSpace(ComplaintID))
         {
             return;
         }
